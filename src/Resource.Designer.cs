@@ -1,0 +1,76 @@
+namespace HeliconFocusPlugin {
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class Resource {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal Resource() {
+        }
+        
+        /// <summary>
+        ///   Returns the cached ResourceManager instance used by this class.
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("HeliconFocusPlugin.Resource", typeof(Resource).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        /// <summary>
+        ///   Overrides the current thread's CurrentUICulture property for all
+        ///   resource lookups using this strongly typed resource class.
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+        
+        internal static string EDIT_WITH_LABEL {
+            get {
+                return ResourceManager.GetString("EDIT_WITH_LABEL", resourceCulture);
+            }
+        }
+        
+        internal static string HELICON_NOT_INSTALLED_WARNING_LINE {
+            get {
+                return ResourceManager.GetString("HELICON_NOT_INSTALLED_WARNING_LINE", resourceCulture);
+            }
+        }
+        
+        internal static string PREFERRED_OUTPUT_FOLDER {
+            get {
+                return ResourceManager.GetString("PREFERRED_OUTPUT_FOLDER", resourceCulture);
+            }
+        }
+        
+        internal static string STORE_PROCCESSED_FILES {
+            get {
+                return ResourceManager.GetString("STORE_PROCCESSED_FILES", resourceCulture);
+            }
+        }
+        
+        internal static string TAB_TITLE {
+            get {
+                return ResourceManager.GetString("TAB_TITLE", resourceCulture);
+            }
+        }
+    }
+}
