@@ -44,6 +44,7 @@ namespace HeliconFocusPlugin
             var iconSource = Imaging.CreateBitmapSourceFromHIcon(icon.Handle, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
             // A frozen bitmap can be read from threads other than the one that created it.
             iconSource.Freeze();
+            icon.Dispose();
             return iconSource;
         }
 
@@ -87,6 +88,8 @@ namespace HeliconFocusPlugin
             }
             // The output list is read only after exit, once the program has finished writing it.
             processedFilesPaths = ParseOutput(outputFilePath);
+            File.Delete(inputFilePath);
+            File.Delete(outputFilePath);
             return processedFilesPaths;
 
         }
