@@ -134,9 +134,7 @@ namespace HeliconFocusPlugin
                 throw new Exception("Helicon Focus output file doesn't exist");
             }
 
-            var processedFilesPaths = File.ReadAllLines(argOutputFilePath);
-
-            return processedFilesPaths;
+            return File.ReadAllLines(argOutputFilePath);
 
         }
        

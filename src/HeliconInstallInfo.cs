@@ -92,8 +92,7 @@ namespace HeliconFocusPlugin
         {
             
             var version = GetVersionNumber(argExecutablePath);
-            var compare = version.CompareTo(argMinVersion);
-            return compare >= 0;
+            return version.CompareTo(argMinVersion) >= 0;
         }
         private static Version GetVersionNumber(string argExecutablePath)
         {
